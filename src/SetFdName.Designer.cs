@@ -46,6 +46,7 @@ namespace PMLink2007
             resources.ApplyResources(this.FDCANCEL, "FDCANCEL");
             this.FDCANCEL.Name = "FDCANCEL";
             this.FDCANCEL.UseVisualStyleBackColor = false;
+            this.FDCANCEL.Click += new System.EventHandler(this.FDCANCEL_Click);
             // 
             // FDOK
             // 

@@ -204,6 +204,7 @@ namespace PMLink2007
             resources.ApplyResources(this.IDCANCEL, "IDCANCEL");
             this.IDCANCEL.Name = "IDCANCEL";
             this.IDCANCEL.UseVisualStyleBackColor = false;
+            this.IDCANCEL.Click += IDCANCEL_Click;
             // 
             // label1
             // 
