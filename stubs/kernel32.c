@@ -14,29 +14,32 @@ static GKeyFile *load(const char *path, char **file)
     return ini;
 }
 
-/* Copies the key's value, or the default, cut to size - 1 characters; returns its length. */
-int GetPrivateProfileString(const char *section, const char *key, const char *def,
-                            char *buf, int size, const char *path)
+/* The key's value, or NULL where the file, the section or the key is missing; g_free it. */
+static char *value_of(const char *section, const char *key, const char *path)
 {
     char *file;
     GKeyFile *ini = load(path, &file);
     char *value = g_key_file_get_value(ini, section, key, NULL);
-    g_strlcpy(buf, value ? value : def ? def : "", size);
-    g_free(value);
     g_free(file);
     g_key_file_free(ini);
+    return value;
+}
+
+/* Copies the key's value, or the default, cut to size - 1 characters; returns its length. */
+int GetPrivateProfileString(const char *section, const char *key, const char *def,
+                            char *buf, int size, const char *path)
+{
+    char *value = value_of(section, key, path);
+    g_strlcpy(buf, value ? value : def ? def : "", size);
+    g_free(value);
     return size > 0 ? (int)strlen(buf) : 0;
 }
 
 int GetPrivateProfileInt(const char *section, const char *key, int def, const char *path)
 {
-    char *file;
-    GKeyFile *ini = load(path, &file);
-    char *value = g_key_file_get_value(ini, section, key, NULL);
+    char *value = value_of(section, key, path);
     int n = value ? atoi(value) : def;
     g_free(value);
-    g_free(file);
-    g_key_file_free(ini);
     return n;
 }
 

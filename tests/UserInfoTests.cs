@@ -18,6 +18,7 @@ using static Dialogs;
 public class UserInfoTests : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    readonly string iniFile;
     readonly string home = Environment.GetEnvironmentVariable("HOME");
     readonly string site = "http://127.0.0.1:" + FreePort() + "/sites/team";
     readonly string productInfo = Path.Combine(Application.StartupPath, "Pm.ini");
@@ -27,6 +28,7 @@ public class UserInfoTests : IDisposable
     public UserInfoTests()
     {
         Directory.CreateDirectory(folder);
+        iniFile = Path.Combine(folder, "PMLinkSP2007.ini");
         Environment.SetEnvironmentVariable("HOME", folder);
         placedProductInfo = !File.Exists(productInfo);
         if (placedProductInfo)
@@ -68,9 +70,18 @@ public class UserInfoTests : IDisposable
         return dialog;
     }
 
-    string Ini()
+    /// <summary>
+    /// Types the site, the user and the password, clicks the button and returns its message.
+    /// </summary>
+    static string LogOn(UserInfo dialog, string url, string user, string password, string button)
     {
-        return File.ReadAllText(Path.Combine(folder, "PMLinkSP2007.ini"));
+        if (url != null)
+        {
+            Type(dialog, "cmbURLList", url);
+        }
+        Type(dialog, "textUserName", user);
+        Type(dialog, "textPassword", password);
+        return Click(dialog, button);
     }
 
     static string[] Sites(UserInfo dialog)
@@ -96,7 +107,7 @@ public class UserInfoTests : IDisposable
     [Fact]
     public void OpensWithTheSavedSitesAndTheCallersLogon()
     {
-        File.WriteAllText(Path.Combine(folder, "PMLinkSP2007.ini"), "[sites]\nCount=2\nSite0=http://one\nSite1=http://two\n");
+        File.WriteAllText(iniFile, "[sites]\nCount=2\nSite0=http://one\nSite1=http://two\n");
         UserInfo dialog = Open("http://two", "alice", "TEAM", "secret", true);
         string[] sites = null;
         string text = null, user = null, password = null;
@@ -154,7 +165,7 @@ public class UserInfoTests : IDisposable
     [Fact]
     public void OkSavesTheLogonEvenWhenTheTestFailsAndCancelLeaves()
     {
-        File.WriteAllText(Path.Combine(folder, "PMLinkSP2007.ini"), "[sites]\nCount=1\nSite0=" + site + "\n");
+        File.WriteAllText(iniFile, "[sites]\nCount=1\nSite0=" + site + "\n");
         UserInfo dialog = Open(site, "alice", "TEAM", "wrong", true);
         string message = null;
         bool open = false;
@@ -167,7 +178,7 @@ public class UserInfoTests : IDisposable
         Assert.Equal(Msg("msg_connecterror"), message);
         Assert.True(open);
         Assert.True(dialog.m_bIsExit);
-        string ini = Ini();
+        string ini = File.ReadAllText(iniFile);
         foreach (string line in new[] { "Site=" + site, "Domain=TEAM", "Username=alice", "bSaveLogin=1", "Count=1", "Site0=" + site })
         {
             Assert.Contains(line, ini);
@@ -191,16 +202,13 @@ public class UserInfoTests : IDisposable
         string[] sites = null;
         Show(dialog, () =>
         {
-            Type(dialog, "cmbURLList", site);
-            Type(dialog, "textUserName", @"TEAM\alice");
-            Type(dialog, "textPassword", "secret");
-            message = Click(dialog, "btnConnect");
+            message = LogOn(dialog, site, @"TEAM\alice", "secret", "btnConnect");
             sites = Sites(dialog);
         });
         Assert.Equal(Msg("msg_ConnectOk"), message);
         Assert.Equal(3, dialog.m_nUserLevel);
         Assert.Equal(new[] { Msg("IDS_KEYIN"), site }, sites);
-        Assert.False(File.Exists(Path.Combine(folder, "PMLinkSP2007.ini")));
+        Assert.False(File.Exists(iniFile));
     }
 
     [Theory]
@@ -215,13 +223,8 @@ public class UserInfoTests : IDisposable
         string[] sites = null;
         Show(dialog, () =>
         {
-            if (url != "")
-            {
-                Type(dialog, "cmbURLList", url == "live" ? site : "http://127.0.0.1:" + FreePort());
-            }
-            Type(dialog, "textUserName", user);
-            Type(dialog, "textPassword", password);
-            message = Click(dialog, "btnConnect");
+            string typed = url == "live" ? site : url == "dead" ? "http://127.0.0.1:" + FreePort() : null;
+            message = LogOn(dialog, typed, user, password, "btnConnect");
             sites = Sites(dialog);
         });
         Assert.Equal(Msg("msg_connecterror"), message);
@@ -235,17 +238,15 @@ public class UserInfoTests : IDisposable
         string message = "";
         Show(dialog, () =>
         {
-            Type(dialog, "cmbURLList", site);
-            Type(dialog, "textUserName", @"TEAM\alice");
-            Type(dialog, "textPassword", "secret");
-            message = Click(dialog, "IDOK");
+            message = LogOn(dialog, site, @"TEAM\alice", "secret", "IDOK");
         });
         Assert.Null(message);
         Assert.False(dialog.Visible);
         Assert.False(dialog.m_bIsExit);
         Assert.Equal(3, dialog.m_nUserLevel);
         Assert.Equal(new[] { Msg("IDS_KEYIN"), site }, Sites(dialog));
-        Assert.Contains("Count=1", Ini());
-        Assert.Contains("Site0=" + site, Ini());
+        string ini = File.ReadAllText(iniFile);
+        Assert.Contains("Count=1", ini);
+        Assert.Contains("Site0=" + site, ini);
     }
 }
