@@ -512,8 +512,12 @@ namespace PMLink2007
             catch
             {
             }
-            // The result is ignored. An empty password or a missing Pm.ini skips PMLinkSP_Encrypt.
-            GetCryptoPass(this.m_sPassword);
+            // The password is stored only when the logon is to be saved. The result is ignored. An
+            // empty password or a missing Pm.ini skips PMLinkSP_Encrypt.
+            if (this.ckSaveLogon.Checked)
+            {
+                GetCryptoPass(this.m_sPassword);
+            }
         }
 
         /// <summary>

@@ -248,5 +248,7 @@ public class UserInfoTests : IDisposable
         string ini = File.ReadAllText(iniFile);
         Assert.Contains("Count=1", ini);
         Assert.Contains("Site0=" + site, ini);
+        Assert.Contains("bSaveLogin=0", ini);
+        Assert.False(File.Exists(Path.Combine(folder, ".PMLinkSP2007", "registry.ini")));
     }
 }
