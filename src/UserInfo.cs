@@ -393,8 +393,8 @@ namespace PMLink2007
             WriteUserInfoToIni(this.m_sUserPath);
             if (!TestConnectURL())
             {
-                ResourceManager rtemp = new ResourceManager("PMLink2007.MsgStrings", typeof(UserInfo).Assembly);
-                MessageBox.Show(rtemp.GetString("msg_connecterror"), "SharePoint 2007");
+                ResourceManager rm = new ResourceManager("PMLink2007.MsgStrings", typeof(UserInfo).Assembly);
+                MessageBox.Show(rm.GetString("msg_connecterror"), "SharePoint 2007");
                 this.Cursor = Cursors.Default;
                 return;
             }
@@ -420,12 +420,12 @@ namespace PMLink2007
         private void WriteSiteToIni(string sUserPath, int nCount, string sSite)
         {
             ResourceManager rm = new ResourceManager("PMLink2007.MsgStrings", typeof(UserInfo).Assembly);
-            string folderName = sUserPath + "\\PMLinkSP2007.ini";
+            string sIniFile = sUserPath + "\\PMLinkSP2007.ini";
             try
             {
                 if (sSite.CompareTo(rm.GetString("IDS_KEYIN")) != 0)
                 {
-		            WritePrivateProfileString("SharePoint", "Site", sSite, folderName);
+		            WritePrivateProfileString("SharePoint", "Site", sSite, sIniFile);
                 }
             }
             catch
@@ -450,15 +450,15 @@ namespace PMLink2007
             }
             for (int i = nStart; i < nCount; i++)
 		    {
-                string atempS = this.cmbURLList.Items[i].ToString();
-                if (atempS != string.Empty)
+                string sURL = this.cmbURLList.Items[i].ToString();
+                if (sURL != string.Empty)
                 {
                     // Keys are renumbered from Site0 without gaps, skipping empty entries. Keys
                     // past the new Count stay in the file, but ReadUrlList never reads them.
-                    string aSite = "Site" + nItem.ToString();
+                    string strSite = "Site" + nItem.ToString();
 				    try
 				    {
-					    WritePrivateProfileString("sites", aSite, atempS, folderName);
+					    WritePrivateProfileString("sites", strSite, sURL, sIniFile);
 					    nItem ++;
 				    }
 				    catch 
@@ -469,7 +469,7 @@ namespace PMLink2007
 		    //Write site count.
             try
 		    {
-			    WritePrivateProfileString("sites", "Count", nItem.ToString(), folderName);
+			    WritePrivateProfileString("sites", "Count", nItem.ToString(), sIniFile);
 		    }
 		    catch
 		    {
@@ -480,19 +480,19 @@ namespace PMLink2007
 
         private void WriteUserInfoToIni(string sUserPath)
         {
-            string folderName = sUserPath + "\\PMLinkSP2007.ini";
+            string sIniFile = sUserPath + "\\PMLinkSP2007.ini";
  
             // Write domain and user name.
             try
             {
-                WritePrivateProfileString("SharePoint", "Domain", this.m_sDomain, folderName);
+                WritePrivateProfileString("SharePoint", "Domain", this.m_sDomain, sIniFile);
             }
             catch
             {
             }
             try
             {
-                WritePrivateProfileString("SharePoint", "Username", this.m_sUserName, folderName);
+                WritePrivateProfileString("SharePoint", "Username", this.m_sUserName, sIniFile);
             }
             catch
             {
@@ -502,11 +502,11 @@ namespace PMLink2007
 
                 if (this.ckSaveLogon.Checked)
                 {
-                    WritePrivateProfileString("SharePoint", "bSaveLogin", "1", folderName);
+                    WritePrivateProfileString("SharePoint", "bSaveLogin", "1", sIniFile);
                 }
                 else
                 {
-                    WritePrivateProfileString("SharePoint", "bSaveLogin", "0", folderName);
+                    WritePrivateProfileString("SharePoint", "bSaveLogin", "0", sIniFile);
                 }
             }
             catch
@@ -657,11 +657,11 @@ namespace PMLink2007
         private void ReadUrlList(string sUserPath)
         {
             // Read url count.
-            string FolderPath =sUserPath + "\\PMLinkSP2007.ini";
+            string sIniFile =sUserPath + "\\PMLinkSP2007.ini";
             int nCount = 0;
             try
             {
-                nCount = GetPrivateProfileInt("sites", "Count", 0, FolderPath);
+                nCount = GetPrivateProfileInt("sites", "Count", 0, sIniFile);
             }
             catch
             {
@@ -688,7 +688,7 @@ namespace PMLink2007
                         defVal,
                         sbName,
                         nStrSize,
-                        FolderPath);
+                        sIniFile);
                     string sTemp = sbName.ToString();
                     if (sTemp != string.Empty)
                     {
