@@ -22,11 +22,11 @@ namespace PMLink2007
 
         private void FDOK_Click_1(object sender, EventArgs e)
         {
-            string  m_FdName = textName.Text;
+            string sFdName = textName.Text;
             bool Err = false;
 
             // Only an exact empty string fails here; a name of only spaces passes both checks.
-            if (m_FdName == string.Empty)
+            if (sFdName == string.Empty)
             {
                 Err = true;
             }
@@ -35,12 +35,12 @@ namespace PMLink2007
             {
                 // Any dot is rejected, not only a leading or trailing one, so "a.b" fails too.
                 char[] chkChar = { '~', '#', '%', '&', '*', '{', '}', ':', '\"', '|', '\\', '?', '/', '>', '<', '.' };
-                int length = m_FdName.Length;
+                int length = sFdName.Length;
                 int index;
 
                 foreach (char chk in chkChar)
                 {
-                    index = m_FdName.IndexOf(chk, 0, length);
+                    index = sFdName.IndexOf(chk, 0, length);
                     if (-1 != index)
                     {
                         Err = true;
@@ -58,7 +58,7 @@ namespace PMLink2007
             else
             {
                 // m_sFolder is set only when the name passes both checks.
-                m_sFolder = m_FdName;
+                m_sFolder = sFdName;
                 this.Close();
             }
         }
