@@ -13,7 +13,6 @@ namespace PMLink2007
     using System.Net;
     using System.Runtime.InteropServices;
     using System.IO;
-    using PMLink2007;
 
     /// <summary>
     /// Logon dialog. The caller sets m_sUserPath, m_sSite, m_sUserName, m_sDomain, m_sPassword and
@@ -117,7 +116,7 @@ namespace PMLink2007
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
-            if ((disposing) && !(this.components == null))
+            if ((disposing) && (this.components != null))
             {
                 this.components.Dispose();
             }
@@ -304,8 +303,7 @@ namespace PMLink2007
             this.m_sPassword = this.textPassword.Text;
 
             // Parse User name to domain and loginname.
-            string sTemp = string.Empty;
-            sTemp = this.textUserName.Text;
+            string sTemp = this.textUserName.Text;
             int nDelimiter = sTemp.IndexOf('\\', 0);
             if (nDelimiter == -1)
             {
