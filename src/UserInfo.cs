@@ -531,8 +531,7 @@ namespace PMLink2007
                 return false;
             }
 
-            string filename = Application.StartupPath; 
-            filename = filename + "\\Pm.ini";
+            string filename = Application.StartupPath + "\\Pm.ini";
             if (!File.Exists(filename))
             {
                 return false;
